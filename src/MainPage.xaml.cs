@@ -117,9 +117,9 @@ namespace TopSpeeches
                 List<TopSpeech> listTopSpeechTitle = new List<TopSpeech>();
                 try
                 {
-                    // Ordering uses the raw title text, so a title beginning with "&quot;" sorts
-                    // by that entity text, not by its first letter.
-                    var SpeechList = (from title in Utilities.SimpleStreamAxis(SpeechUriTitle.ToString(), "TopSpeeches") orderby title.Element("Title").Value select title).Take(3);
+                    // "&quot;" is stripped for ordering only, as in the full load, so a quoted
+                    // title sorts by its first word.
+                    var SpeechList = (from title in Utilities.SimpleStreamAxis(SpeechUriTitle.ToString(), "TopSpeeches") orderby title.Element("Title").Value.Replace("&quot;", "") select title).Take(3);
                     foreach (var Speech in SpeechList)
                     {
                         TopSpeech r = new TopSpeech();
@@ -222,19 +222,18 @@ namespace TopSpeeches
         }
 
         /// <summary>
-        /// Sets the rank flag before the -1 check, so even a cleared selection marks rank as the
+        /// Sets the rank flag after the -1 check, so only a real selection marks rank as the
         /// source list. Speech.xaml tests rank first, then speaker, then title.
         /// </summary>
         private void RankList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            App.sessionData.isRankLoaded = true;
-
             // SelectedIndex is -1 when the selection is cleared. That case must not navigate or
             // index the list.
             if (RankList.SelectedIndex == -1)    //Selected Index != -1 indicates actual selection in the listbox
             {
                 return;
             }
+            App.sessionData.isRankLoaded = true;
             TopSpeech ts = (TopSpeech)RankList.SelectedItem;
             App.sessionData.speaker = ts.Speaker.ToString();
             // Speech.xaml uses this index into currentTopSpeechesbyRank. Example: SelectedIndex 2
@@ -245,12 +244,11 @@ namespace TopSpeeches
 
         private void SpeakerList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            App.sessionData.isSpeakerLoaded = true;
-
             if (SpeakerList.SelectedIndex == -1)    //Selected Index != -1 indicates actual selection in the listbox
             {
                 return;
             }
+            App.sessionData.isSpeakerLoaded = true;
 
             if (App.sessionData.currentTopSpeechIndex.ToString() != "")
             {
@@ -267,12 +265,11 @@ namespace TopSpeeches
 
         private void TitleList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            App.sessionData.isTitleLoaded = true;
-
             if (TitleList.SelectedIndex == -1)    //Selected Index != -1 indicates actual selection in the listbox
             {
                 return;
             }
+            App.sessionData.isTitleLoaded = true;
 
             if (App.sessionData.currentTopSpeechIndex.ToString() != "")
             {
