@@ -27,7 +27,9 @@ namespace TopSpeeches
                 {
                     if (reader.NodeType == XmlNodeType.Element)
                     {
-                        if (reader.Name == matchName)
+                        // ReadFrom leaves the reader on the node after the element, which may be
+                        // the next match, so it is tested here before the loop reads on.
+                        while (reader.NodeType == XmlNodeType.Element && reader.Name == matchName)
                         {
                             // ReadFrom consumes the whole element including children, so a
                             // matchName element nested inside another match is returned only as

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Xml.Linq;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
@@ -69,6 +71,19 @@ namespace TopSpeeches.Tests
             Assert.Equal(new[] { "Dwight D. Eisenhower", "Franklin D. Roosevelt", "Franklin D. Roosevelt", "John F. Kennedy", "Lyndon B. Johnson", "Ronald Reagan" }, Column("SpeakerList", s => s.Speaker));
             Assert.Equal(new[] { "Farewell Address", "First Inaugural Address", "Inaugural Address", "Pearl Harbor Address to the Nation", "Space Shuttle \"Challenger\" Address", "\"We Shall Overcome\"" }, Column("TitleList", s => s.Title));
             Assert.Equal(Visibility.Collapsed, Find<StackPanel>("stackBuy").Visibility);
+
+            // The same list, from a file with no whitespace between its elements.
+            string data = File.ReadAllText("Xml/TopSpeeches.xml");
+            try
+            {
+                XDocument.Parse(data).Save("Xml/TopSpeeches.xml", SaveOptions.DisableFormatting);
+                Launch(bought: true);
+                Assert.Equal(new[] { "2", "3", "5", "9", "10", "12" }, Column("RankList", s => s.Rank));
+            }
+            finally
+            {
+                File.WriteAllText("Xml/TopSpeeches.xml", data);
+            }
         }
 
         [Fact]
