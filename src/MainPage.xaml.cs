@@ -94,7 +94,7 @@ namespace TopSpeeches
                 {
                     // Speakers are ordered by default string comparison of the raw element text,
                     // and the first three names alphabetically are taken.
-                    var SpeechList = (from speaker in Utilities.SimpleStreamAxis(SpeechUrispeaker.ToString(), "TopSpeeches") orderby speaker.Element("Speaker").Value select speaker).Take(3); ;
+                    var SpeechList = (from speaker in Utilities.SimpleStreamAxis(SpeechUrispeaker.ToString(), "TopSpeeches") orderby speaker.Element("Speaker").Value select speaker).Take(3);
                     foreach (var Speech in SpeechList)
                     {
                         TopSpeech r = new TopSpeech();
